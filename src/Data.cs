@@ -292,7 +292,7 @@ namespace MuLauncher
             {
                 ModelData data = _modelList.modData[i];
                 if (data.id == gameId)
-                    return data; ;
+                    return data;
             }
 
             return null;
@@ -633,7 +633,7 @@ namespace MuLauncher
         {
             if (_modelList != null && _modelList.refer != null)
             {
-                return _modelList.refer; ;
+                return _modelList.refer;
             }
             else
                 return null;
