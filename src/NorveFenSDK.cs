@@ -59,8 +59,7 @@ namespace MuLauncher
                 if (url.IndexOf("do=entergame") < 0)
                     return false;
 
-                var paraString = url;
-                JObject para = Utils.ParseParam(paraString);
+                JObject para = Utils.ParseParam(url);
                 if (para == null || para.Count < 1)
                     return false;
 
